@@ -61,8 +61,7 @@ namespace ConvertisseurRpgMakerTileSet
         /// <summary>
         /// Asks for the input picture first and returns with nothing built or saved if the user
         /// cancels. The four checks are independent, so exactly one layout runs for a given type.
-        /// The save dialog always follows a successful open, even if the picture was too small to
-        /// yield any band.
+        /// If the picture was too small to yield any band, a message says so and nothing is saved.
         /// </summary>
         private void CreateTile(ConversionType Type)
         {
@@ -81,6 +80,12 @@ namespace ConvertisseurRpgMakerTileSet
             
             if(Type == ConversionType.A4)
                 CreateA4();
+
+            if (height == 0)
+            {
+                MessageBox.Show("The picture is too small for this tile type.");
+                return;
+            }
 
             SaveClipboardImageToFile();
         }
@@ -401,7 +406,7 @@ namespace ConvertisseurRpgMakerTileSet
         {
             int numberTilesWidth = (int)(TextSize.Width / 64);
             // The block height here is 128, not 96. Truncation still drops partial blocks, and a
-            // picture shorter than 128 pixels yields an empty output.
+            // picture shorter than 128 pixels yields no band, so nothing is saved.
             int numberTilesHeight = (int)(TextSize.Height / 128);
 
             this.width = 576;
@@ -684,8 +689,8 @@ namespace ConvertisseurRpgMakerTileSet
         private void CreateA4()
         {
             int numberTilesWidth = (int)(TextSize.Width / 64);
-            // The block height is 160. A picture shorter than 160 pixels gives zero blocks and an
-            // empty output.
+            // The block height is 160. A picture shorter than 160 pixels gives zero blocks, so
+            // nothing is saved.
             int numberTilesHeight = (int)(TextSize.Height / 160);
 
             this.width = 576;
@@ -1090,7 +1095,15 @@ namespace ConvertisseurRpgMakerTileSet
 
                 Console.WriteLine(PathTextureDirectory);
 
-                Texture = new BitmapImage(new Uri(PathTextureDirectory));
+                try
+                {
+                    Texture = new BitmapImage(new Uri(PathTextureDirectory));
+                }
+                catch (NotSupportedException)
+                {
+                    MessageBox.Show("This file is not a picture.");
+                    return false;
+                }
                 // Pixel size, not the size in device-independent units, so the block counts in the
                 // Create methods work on real pixels.
                 TextSize = new Size(Texture.PixelWidth, Texture.PixelHeight);
