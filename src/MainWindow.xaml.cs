@@ -132,20 +132,15 @@ namespace ConvertisseurRpgMakerTileSet
                         for (int w = 0; w < 4; w++)
                         {
 
-                            for (int y = 0; y < 16; y++)
+                            for (int Y = 0; Y < 16; Y++)
                             {
-                                for (int x = 0; x < 16; x++)
+                                for (int X = 0; X < 16; X++)
                                 {
-                                    // Copies of the position inside the 16 x 16 cell. Every
-                                    // destination below adds them to a cell-aligned offset.
-                                    int X = x;
-                                    int Y = y;
-
                                     // Source pixel = block origin + cell origin + position in
-                                    // cell. For example, iW = 1, w = 2, x = 5 gives 64 + 32 + 5 =
+                                    // cell. For example, iW = 1, w = 2, X = 5 gives 64 + 32 + 5 =
                                     // 101.
-                                    int TextureX = iW * 64 + w * 16 + x;
-                                    int TextureY = iH * 96 + h * 16 + y;
+                                    int TextureX = iW * 64 + w * 16 + X;
+                                    int TextureY = iH * 96 + h * 16 + Y;
 
                                     // Top row of this block's band in the output. The band index
                                     // is iH * numberTilesWidth + iW, times 96. For example, with 2
@@ -425,17 +420,14 @@ namespace ConvertisseurRpgMakerTileSet
                         for (int w = 0; w < 4; w++)
                         {
 
-                            for (int y = 0; y < 16; y++)
+                            for (int Y = 0; Y < 16; Y++)
                             {
-                                for (int x = 0; x < 16; x++)
+                                for (int X = 0; X < 16; X++)
                                 {
-                                    int X = x;
-                                    int Y = y;
-
-                                    int TextureX = iW * 64 + w * 16 + x;
+                                    int TextureX = iW * 64 + w * 16 + X;
                                     // The vertical step per block is 128 to match the input block
                                     // height. The band step in rowStrideY stays at 96.
-                                    int TextureY = iH * 128 + h * 16 + y;
+                                    int TextureY = iH * 128 + h * 16 + Y;
 
                                     // Same band numbering as in CreateA2: iH * numberTilesWidth +
                                     // iW, times 96.
@@ -709,17 +701,14 @@ namespace ConvertisseurRpgMakerTileSet
                         for (int w = 0; w < 4; w++)
                         {
 
-                            for (int y = 0; y < 16; y++)
+                            for (int Y = 0; Y < 16; Y++)
                             {
-                                for (int x = 0; x < 16; x++)
+                                for (int X = 0; X < 16; X++)
                                 {
-                                    int X = x;
-                                    int Y = y;
-
-                                    int TextureX = iW * 64 + w * 16 + x;
+                                    int TextureX = iW * 64 + w * 16 + X;
                                     // The vertical step per block is 160 to match the input block
                                     // height, while bands in the output advance by 96.
-                                    int TextureY = iH * 160 + h * 16 + y;
+                                    int TextureY = iH * 160 + h * 16 + Y;
 
                                     int rowStrideY = 96 * iW + numberTilesWidth * 96 * iH;
 
