@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Clipboard = System.Windows.Clipboard;
 
 namespace ConvertisseurRpgMakerTileSet
 {
@@ -87,7 +86,7 @@ namespace ConvertisseurRpgMakerTileSet
                 return;
             }
 
-            SaveClipboardImageToFile();
+            SaveImageToFile();
         }
 
         /// <summary>
@@ -1118,7 +1117,7 @@ namespace ConvertisseurRpgMakerTileSet
         /// Encodes the current pixelData as a PNG at the name the user picks. If the user cancels,
         /// nothing is written and the built buffer is left unused.
         /// </summary>
-        private void SaveClipboardImageToFile()
+        private void SaveImageToFile()
         {
             SaveFileDialog dialog = new SaveFileDialog
             {
