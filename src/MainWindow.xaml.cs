@@ -27,7 +27,7 @@ namespace ConvertisseurRpgMakerTileSet
         byte[] pixelData;
         byte[] TextureByteArray;
         byte[] MaskByteArray;
-        Size TextSize;
+        Size TextureSize;
         int actualframe = 0;
 
         private string SaveName = "Untitled";
@@ -109,8 +109,8 @@ namespace ConvertisseurRpgMakerTileSet
             // Integer truncation drops any partial block at the right or bottom edge. A picture
             // narrower than 64 or shorter than 96 pixels gives zero blocks, so the output has
             // height 0 and nothing is copied.
-            int numberTilesWidth = (int)(TextSize.Width / 64);
-            int numberTilesHeight = (int)(TextSize.Height / 96);
+            int numberTilesWidth = (int)(TextureSize.Width / 64);
+            int numberTilesHeight = (int)(TextureSize.Height / 96);
 
             this.width = 416;
             // One 96-pixel band per source block, all stacked in a single column. For example, a
@@ -398,10 +398,10 @@ namespace ConvertisseurRpgMakerTileSet
         /// </summary>
         private void CreateA3()
         {
-            int numberTilesWidth = (int)(TextSize.Width / 64);
+            int numberTilesWidth = (int)(TextureSize.Width / 64);
             // The block height here is 128, not 96. Truncation still drops partial blocks, and a
             // picture shorter than 128 pixels yields no band, so nothing is saved.
-            int numberTilesHeight = (int)(TextSize.Height / 128);
+            int numberTilesHeight = (int)(TextureSize.Height / 128);
 
             this.width = 576;
             // Each block still maps to one 96-pixel band. For example, a 64 x 256 input gives 2
@@ -679,10 +679,10 @@ namespace ConvertisseurRpgMakerTileSet
         /// </summary>
         private void CreateA4()
         {
-            int numberTilesWidth = (int)(TextSize.Width / 64);
+            int numberTilesWidth = (int)(TextureSize.Width / 64);
             // The block height is 160. A picture shorter than 160 pixels gives zero blocks, so
             // nothing is saved.
-            int numberTilesHeight = (int)(TextSize.Height / 160);
+            int numberTilesHeight = (int)(TextureSize.Height / 160);
 
             this.width = 576;
             // One 96-pixel band per 64 x 160 block. For example, a 128 x 160 input gives 2 bands
@@ -1094,7 +1094,7 @@ namespace ConvertisseurRpgMakerTileSet
                 }
                 // Pixel size, not the size in device-independent units, so the block counts in the
                 // Create methods work on real pixels.
-                TextSize = new Size(Texture.PixelWidth, Texture.PixelHeight);
+                TextureSize = new Size(Texture.PixelWidth, Texture.PixelHeight);
 
                 // Conversion to Bgra32 fixes the byte order at B, G, R, A with 4 bytes per pixel,
                 // which GetPixel relies on whatever format the file had.
