@@ -1195,8 +1195,7 @@ namespace ConvertisseurRpgMakerTileSet
 
             // Color.FromArgb takes A, R, G, B, so the bytes are read back to front from the B, G,
             // R, A layout.
-            Color c = Color.FromArgb(buffer[xIndex + yIndex + 3], buffer[xIndex + yIndex + 2], buffer[xIndex + yIndex + 1], buffer[xIndex + yIndex + 0]);
-            return c;
+            return Color.FromArgb(buffer[xIndex + yIndex + 3], buffer[xIndex + yIndex + 2], buffer[xIndex + yIndex + 1], buffer[xIndex + yIndex + 0]);
         }
     }
 }
